@@ -20,10 +20,10 @@ namespace LGlib
         #region kernel32.dll support
         [DllImport("kernel32", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = true)]
         static extern int OpenProcess(int dwDesiredAccess, int bInheritHandle, int dwProcessId);//获得进程句柄
-        [DllImport("kernel32 ", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = true)]
+        [DllImport("kernel32", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = true)]
         static extern int ReadProcessMemory(int hProcess, int lpBaseAddress, byte[] lpBuffer, int nSize, ref int lpNumberOfBytesWritten);
         [DllImport("kernel32", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = true)]
-        static extern int WriteProcessMemory(int hProcess, int lpBaseAddress, byte[] lpBuffer, int nSize, int lpNumberOfBytesWritten);
+        static extern int WriteProcessMemory(int hProcess, int lpBaseAddress, byte[] lpBuffer, int nSize, ref int lpNumberOfBytesWritten);
         #endregion
 
         #region winnm
@@ -166,7 +166,7 @@ namespace LGlib
         public int mWrite(int processInt, int Address, byte[] bytes)
         {
             int result = 0;
-            WriteProcessMemory(processInt, Address, bytes, bytes.Length, result);
+            WriteProcessMemory(processInt, Address, bytes, bytes.Length, ref result);
             return result;
 
         }
