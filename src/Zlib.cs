@@ -32,17 +32,18 @@ namespace LGlib
         public byte[] unZIP(byte[] bySource)
         {
             // Sizes the output at 101 times the input plus 12. For example, 1,000 bytes gives
-            // 101,012. Data that inflates beyond that does not fit, and inputs above about 21 MB
-            // overflow the int size.
+            // 101,012. Data that inflates beyond that does not fit and, like any other failure,
+            // comes back empty. Inputs above about 21 MB overflow the int size.
             byte[] bySourceBak = new byte[Convert.ToInt32((bySource.Length + (bySource.Length) * 100) + 12)];
             try
             {
                 Int32 outSize = bySourceBak.Length;
                 int result = uncompress(bySourceBak, ref outSize, bySource, bySource.Length);
-                Array.Resize(ref bySourceBak, outSize);
+                Array.Resize(ref bySourceBak, result == (int)enumzLibResult.Z_OK ? outSize : 0);
             }
             catch (Exception)
             {
+                bySourceBak = new byte[0];
             }
             return bySourceBak;
         }
@@ -53,17 +54,19 @@ namespace LGlib
         /// <returns></returns>
         public byte[] unZIP2(byte[] bySource, uint zipLength)
         {
-            // A zipLength of 0 falls back to a 665,536-byte output limit.
+            // A zipLength of 0 falls back to a 665,536-byte output limit. Data that does not fit,
+            // like any other failure, comes back empty.
             if (zipLength == 0) zipLength = 665536;
             byte[] bySourceBak = new byte[(long)zipLength];
             try
             {
                 Int32 outSize = bySourceBak.Length;
                 int result = uncompress(bySourceBak, ref outSize, bySource, bySource.Length);
-                Array.Resize(ref bySourceBak, outSize);
+                Array.Resize(ref bySourceBak, result == (int)enumzLibResult.Z_OK ? outSize : 0);
             }
             catch (Exception)
             {
+                bySourceBak = new byte[0];
             }
             return bySourceBak;
         }
@@ -89,8 +92,9 @@ namespace LGlib
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                bySourceBak = null;
             }
-            // Returns null if an exception occurs before the buffer is allocated.
+            // Returns null if an exception occurs.
             return bySourceBak;
         }
 
