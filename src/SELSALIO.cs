@@ -17,6 +17,7 @@ namespace LGlib
         const int PROCESS_VM_READ = 0x10;
         const int PROCESS_VM_WRITE = 0x20;
         private static SELSALIO instance;
+        private GCHandle _hGCWav;
         #region kernel32.dll support
         [DllImport("kernel32", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = true)]
         static extern int OpenProcess(int dwDesiredAccess, int bInheritHandle, int dwProcessId);//获得进程句柄
@@ -238,7 +239,12 @@ namespace LGlib
         #region windl
         public void playWmi(byte[] soundBytes)
         {
+            // Flags 5 play asynchronously from memory: the bytes stay pinned until the next sound
+            // replaces them.
+            GCHandle previous = _hGCWav;
+            _hGCWav = GCHandle.Alloc(soundBytes, GCHandleType.Pinned);
             PlaySoundData(soundBytes, 0, 5);
+            if (previous.IsAllocated) previous.Free();
         }
         #endregion
         #region FreeImage
