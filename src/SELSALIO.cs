@@ -281,11 +281,20 @@ namespace LGlib
             {
                 dib = FreeImage.LoadFromMemory(FREE_IMAGE_FORMAT.FIF_JPEG, fiMemory, 0);
             }
-            // The Bitmap is taken before the native buffer and dib are released below.
-            System.Drawing.Bitmap result = FreeImage.GetBitmap(dib);
-            workStream.Dispose();
-            Marshal.FreeHGlobal(pt);
-            FreeImage.Unload(dib);
+            // The Bitmap is taken before the native buffer, stream and dib are released below,
+            // which they are when GetBitmap throws too.
+            System.Drawing.Bitmap result = null;
+            try
+            {
+                result = FreeImage.GetBitmap(dib);
+            }
+            finally
+            {
+                workStream.Dispose();
+                FreeImage.CloseMemory(fiMemory);
+                Marshal.FreeHGlobal(pt);
+                FreeImage.Unload(dib);
+            }
             return result;
         }
         #endregion

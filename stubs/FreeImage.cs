@@ -25,6 +25,8 @@ namespace FreeImageAPI
         public static extern FIMEMORY OpenMemory(IntPtr data, uint size_in_bytes);
         [DllImport(Library, EntryPoint = "FreeImage_LoadFromMemory")]
         public static extern FIBITMAP LoadFromMemory(FREE_IMAGE_FORMAT fif, FIMEMORY stream, int flags);
+        [DllImport(Library, EntryPoint = "FreeImage_CloseMemory")]
+        public static extern void CloseMemory(FIMEMORY stream);
         [DllImport(Library, EntryPoint = "FreeImage_Unload")]
         public static extern void Unload(FIBITMAP dib);
         [DllImport(Library)]
