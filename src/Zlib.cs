@@ -34,7 +34,7 @@ namespace LGlib
             // Sizes the output at 101 times the input plus 12. For example, 1,000 bytes gives
             // 101,012. Data that inflates beyond that does not fit and, like any other failure,
             // comes back empty. Inputs above about 21 MB overflow the int size.
-            byte[] bySourceBak = new byte[Convert.ToInt32((bySource.Length + (bySource.Length) * 100) + 12)];
+            byte[] bySourceBak = new byte[bySource.Length + bySource.Length * 100 + 12];
             try
             {
                 Int32 outSize = bySourceBak.Length;
@@ -57,7 +57,7 @@ namespace LGlib
             // A zipLength of 0 falls back to a 665,536-byte output limit. Data that does not fit,
             // like any other failure, comes back empty.
             if (zipLength == 0) zipLength = 665536;
-            byte[] bySourceBak = new byte[(long)zipLength];
+            byte[] bySourceBak = new byte[zipLength];
             try
             {
                 Int32 outSize = bySourceBak.Length;
@@ -86,7 +86,7 @@ namespace LGlib
                 bySourceBak = new byte[Convert.ToInt32((srcLen + (srcLen) * 0.01) + 12)];
                 Int32 outSize = bySourceBak.Length;
                 // lv is passed straight to zlib as the compression level.
-                int result = compress2(bySourceBak, ref outSize, bySource, bySource.Length, lv);
+                compress2(bySourceBak, ref outSize, bySource, bySource.Length, lv);
                 Array.Resize(ref bySourceBak, outSize);
             }
             catch (Exception ex)
