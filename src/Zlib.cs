@@ -34,18 +34,18 @@ namespace LGlib
             // Sizes the output at 101 times the input plus 12. For example, 1,000 bytes gives
             // 101,012. Data that inflates beyond that does not fit and, like any other failure,
             // comes back empty. Inputs above about 21 MB overflow the int size.
-            byte[] bySourceBak = new byte[bySource.Length + bySource.Length * 100 + 12];
+            byte[] byDest = new byte[bySource.Length + bySource.Length * 100 + 12];
             try
             {
-                Int32 outSize = bySourceBak.Length;
-                int result = uncompress(bySourceBak, ref outSize, bySource, bySource.Length);
-                Array.Resize(ref bySourceBak, result == (int)enumzLibResult.Z_OK ? outSize : 0);
+                Int32 outSize = byDest.Length;
+                int result = uncompress(byDest, ref outSize, bySource, bySource.Length);
+                Array.Resize(ref byDest, result == (int)enumzLibResult.Z_OK ? outSize : 0);
             }
             catch (Exception)
             {
-                bySourceBak = new byte[0];
+                byDest = new byte[0];
             }
-            return bySourceBak;
+            return byDest;
         }
         /// <summary>
         /// 解压缩，数据最大长度可以自定义
@@ -57,18 +57,18 @@ namespace LGlib
             // A zipLength of 0 falls back to a 665,536-byte output limit. Data that does not fit,
             // like any other failure, comes back empty.
             if (zipLength == 0) zipLength = 665536;
-            byte[] bySourceBak = new byte[zipLength];
+            byte[] byDest = new byte[zipLength];
             try
             {
-                Int32 outSize = bySourceBak.Length;
-                int result = uncompress(bySourceBak, ref outSize, bySource, bySource.Length);
-                Array.Resize(ref bySourceBak, result == (int)enumzLibResult.Z_OK ? outSize : 0);
+                Int32 outSize = byDest.Length;
+                int result = uncompress(byDest, ref outSize, bySource, bySource.Length);
+                Array.Resize(ref byDest, result == (int)enumzLibResult.Z_OK ? outSize : 0);
             }
             catch (Exception)
             {
-                bySourceBak = new byte[0];
+                byDest = new byte[0];
             }
-            return bySourceBak;
+            return byDest;
         }
 
         /// <summary>
@@ -77,25 +77,25 @@ namespace LGlib
         /// <param name="bySource">原始Byte[] 数组</param>
         public byte[] ZIP(byte[] bySource, int lv)
         {
-            byte[] bySourceBak = null;
+            byte[] byDest = null;
             try
             {
                 Int32 srcLen = bySource.Length;
                 // Reserves the input size plus 1% plus 12 bytes. For example, 1,000 bytes gives
                 // 1,022.
-                bySourceBak = new byte[Convert.ToInt32((srcLen + (srcLen) * 0.01) + 12)];
-                Int32 outSize = bySourceBak.Length;
+                byDest = new byte[Convert.ToInt32((srcLen + (srcLen) * 0.01) + 12)];
+                Int32 outSize = byDest.Length;
                 // lv is passed straight to zlib as the compression level.
-                compress2(bySourceBak, ref outSize, bySource, bySource.Length, lv);
-                Array.Resize(ref bySourceBak, outSize);
+                compress2(byDest, ref outSize, bySource, bySource.Length, lv);
+                Array.Resize(ref byDest, outSize);
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
-                bySourceBak = null;
+                byDest = null;
             }
             // Returns null if an exception occurs.
-            return bySourceBak;
+            return byDest;
         }
 
         #region zlib Support
