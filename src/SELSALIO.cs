@@ -27,7 +27,7 @@ namespace LGlib
         static extern int WriteProcessMemory(int hProcess, int lpBaseAddress, byte[] lpBuffer, int nSize, ref int lpNumberOfBytesWritten);
         #endregion
 
-        #region winnm
+        #region winmm
         [DllImport("winmm.dll", EntryPoint = "PlaySoundA", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = true)]
         private static extern int PlaySoundData(byte[] lpData, Int32 hModule, int dwFlags);
         #endregion
