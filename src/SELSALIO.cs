@@ -103,11 +103,11 @@ namespace LGlib
             {
                 fStream = new FileStream(file, FileMode.Open);
             }
-            BinaryWriter br = new BinaryWriter(fStream);
-            br.BaseStream.Seek(start, System.IO.SeekOrigin.Begin);
-            br.Write(bytes, 0, bytes.Length);
-            br.Flush();
-            br.Close();
+            BinaryWriter bw = new BinaryWriter(fStream);
+            bw.BaseStream.Seek(start, System.IO.SeekOrigin.Begin);
+            bw.Write(bytes, 0, bytes.Length);
+            bw.Flush();
+            bw.Close();
             fStream.Close();
         }
 
